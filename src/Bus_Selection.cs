@@ -154,16 +154,16 @@ public class Bus_Selection : MonoBehaviour {
 		int val;
 		if (PlayerPrefs.GetInt (Constants.current_bus) == 0) {
 			val = PlayerPrefs.GetInt (Constants.curnt_horn1);
+			Bus1_horn.clip = horns [val];
 		} else {
 			val = PlayerPrefs.GetInt (Constants.curnt_horn2);
+			Bus2_horn.clip = horns [val];
 		}
 	}
 
 	void Update () {
 		Cash.text = PlayerPrefs.GetInt (Constants.currency).ToString ();
-		// Keeps currntBus in step with the pref that check_locked_* reads. It is only refreshed
-		// once per frame, so a check run in the same frame as a bus switch can still see the old
-		// bus.
+		// Keeps currntBus in step with the pref that check_locked_* reads.
 		currntBus = PlayerPrefs.GetInt (Constants.current_bus);
 	}
 
@@ -183,6 +183,7 @@ public class Bus_Selection : MonoBehaviour {
 		close_palets ();
 		buses [1].SetActive (true);
 		PlayerPrefs.SetInt (Constants.current_bus, 1);
+		currntBus = 1;
 
 		check_locked_Colors ();
 		check_locked_Tyres ();
@@ -205,6 +206,7 @@ public class Bus_Selection : MonoBehaviour {
 		close_palets ();
 		buses [0].SetActive (true);
 		PlayerPrefs.SetInt (Constants.current_bus, 0);
+		currntBus = 0;
 
 		check_locked_Colors ();
 		check_locked_Tyres ();
