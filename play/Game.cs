@@ -271,6 +271,9 @@ public static class Game
 
 		spawner = Obj ("BusUpdate").AddComponent<BusUpdate> ();
 		spawner.spawn_pt = Enumerable.Range (1, 10).Select (n => Obj ("spawn" + n, z: -5f * n).transform).ToArray ();
+		// Each spawn point faces its level's stop: a quarter turn about y.
+		foreach (Transform spawn in spawner.spawn_pt)
+			spawn.rotation = new Quaternion { y = 0.7071f, w = 0.7071f };
 		spawner.veh_manager = Obj ("vehicle manager");
 		spawner.veh_manager.AddComponent<EVP.VehicleManager> ().vehicles = new EVP.VehicleController[1];
 		spawner.target_map = manager.minimap;

@@ -52,6 +52,7 @@ closeall();
         bus2_update();
                 int l = PlayerPrefs.GetInt(Constants.current_lvl);
                 buses[1].transform.position = spawn_pt[l].position;           
+                buses[1].transform.rotation = spawn_pt[l].rotation;
                
         }       
 }

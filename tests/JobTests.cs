@@ -149,6 +149,7 @@ public class JobTests
 		Assert.True (Shown ("level3") && !Shown ("level1"));
 		GameObject bus = GameObject.Find ("bus2");
 		Assert.True (bus.transform.position == GameObject.Find ("spawn3").transform.position);
+		Assert.Equal (GameObject.Find ("spawn3").transform.rotation, bus.transform.rotation);
 		Assert.Same (bus, GameObject.Find ("minimap").GetComponent<bl_MiniMap> ().m_Target);
 		Assert.Same (bus, GameObject.Find ("vehicle manager").GetComponent<EVP.VehicleManager> ().vehicles [0].gameObject);
 	}
