@@ -67,6 +67,7 @@ public class JobTests
 		string status = Then ("Next_Vehicle");
 		Assert.Contains ("bus2: paint bus2 paint 3, tyres tyres 4, horn horn 5", status);
 		Assert.Contains ("shown: Next |", status);
+		Assert.False (GameObject.Find ("Garage").GetComponent<Bus_Selection> ().colors_lockd [3].activeSelf);
 		Assert.Contains ("colours palette (locked: 1 2 4 5)", Then ("Color_button"));
 	}
 
