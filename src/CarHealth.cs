@@ -19,7 +19,7 @@ public class CarHealth : MonoBehaviour {
 	/// the level.
 	/// </summary>
 	void OnCollisionEnter(Collision o){
-		if (o.gameObject.tag == "hurdle") {
+		if (o.gameObject.tag == "hurdle" && Bus_health.value > 0f) {
 			Bus_health.value -= 3f;
 			if (Bus_health.value <= 0f) {
 				GameObject.Find ("GameManager").GetComponent<GameManagerScript> ().Level_failed ();

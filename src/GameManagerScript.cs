@@ -191,6 +191,7 @@ public class GameManagerScript : MonoBehaviour {
 		curnt_cash += cash;
 		PlayerPrefs.SetInt (Constants.currency, curnt_cash);
 		print ("lvl failed...");
+		TimerScript.stop = true;
 		lvl_fail_panel.SetActive (true);
 		GPmusic.Stop ();
 		LvlFailmusic.Play ();
