@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Holds the PlayerPrefs key names and seeds their defaults on first run. The checks use literal
-/// strings that must match the key fields.
+/// Holds the PlayerPrefs key names and seeds their defaults on first run.
 /// </summary>
 public class Constants : MonoBehaviour {
 
@@ -37,16 +36,16 @@ public class Constants : MonoBehaviour {
 	currency = "cash";
 
 	void Start () {
-		if (!PlayerPrefs.HasKey ("cash")) {
+		if (!PlayerPrefs.HasKey (currency)) {
 			// New players start with 500 cash, enough for colour slot 1.
 			PlayerPrefs.SetInt (currency, 500);
 		}
-		if (!PlayerPrefs.HasKey ("lvl_unlocked")) {
+		if (!PlayerPrefs.HasKey (total_lvl_unlockd)) {
 			PlayerPrefs.SetInt (total_lvl_unlockd, 0);
 		}
 		bus_1 ();
 		bus_2 ();
-		if (!PlayerPrefs.HasKey ("curnt_bus")) {
+		if (!PlayerPrefs.HasKey (current_bus)) {
 			PlayerPrefs.SetInt (current_bus, 0);
 		}
 	}
@@ -56,27 +55,27 @@ public class Constants : MonoBehaviour {
 	}
 
 	void bus_1 (){
-		if (!PlayerPrefs.HasKey ("bus_1_color")) {
+		if (!PlayerPrefs.HasKey (bus1_colors_unlockd)) {
 			// 100000 means only slot 0 is unlocked, in the six-digit, one-digit-per-slot format
 			// read by Bus_Selection.
 			PlayerPrefs.SetInt (bus1_colors_unlockd, 100000);
 		}
-		if (!PlayerPrefs.HasKey ("bus_1_tyres")) {
+		if (!PlayerPrefs.HasKey (bus1_tyres_unlockd)) {
 			PlayerPrefs.SetInt (bus1_tyres_unlockd, 100000);
 		}
-		if (!PlayerPrefs.HasKey ("bus_1_horns")) {
+		if (!PlayerPrefs.HasKey (bus1_horns_unlockd)) {
 			PlayerPrefs.SetInt (bus1_horns_unlockd, 100000);
 		}
 
 	}
 	void bus_2 (){
-		if (!PlayerPrefs.HasKey ("bus_2_color")) {
+		if (!PlayerPrefs.HasKey (bus2_colors_unlockd)) {
 			PlayerPrefs.SetInt (bus2_colors_unlockd, 100000);
 		}
-		if (!PlayerPrefs.HasKey ("bus_2_tyres")) {
+		if (!PlayerPrefs.HasKey (bus2_tyres_unlockd)) {
 			PlayerPrefs.SetInt (bus2_tyres_unlockd, 100000);
 		}
-		if (!PlayerPrefs.HasKey ("bus_2_horns")) {
+		if (!PlayerPrefs.HasKey (bus2_horns_unlockd)) {
 			PlayerPrefs.SetInt (bus2_horns_unlockd, 100000);
 		}
 	}
