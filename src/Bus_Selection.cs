@@ -300,7 +300,6 @@ public class Bus_Selection : MonoBehaviour {
 		if (PlayerPrefs.GetInt (Constants.current_bus) == 0) {
 			Bus_1_mesh.materials[1].CopyPropertiesFromMaterial(Bus1_mats[value]);
 			curnt_colors = PlayerPrefs.GetInt (Constants.bus1_colors_unlockd);
-			check_value = 0;
 			// Divides by 10 (5 - value) times to bring slot value's digit to the ones place. For
 			// example, slot 3 of 100100 goes through 10010 and then 1001, so 1001 % 10 = 1.
 			for (int i = value; i < 5; i++) {
@@ -321,7 +320,6 @@ public class Bus_Selection : MonoBehaviour {
 		} else {
 			Bus_2_mesh.materials[3].CopyPropertiesFromMaterial(Bus2_mats[value]);
 			curnt_colors = PlayerPrefs.GetInt (Constants.bus2_colors_unlockd);
-			check_value = 0;
 			for (int i = value; i < 5; i++) {
 				curnt_colors /= 10;
 			}
@@ -348,7 +346,6 @@ public class Bus_Selection : MonoBehaviour {
 				Bus1_tyres [i].material = Bus_tyre_mats [value];
 			}
 			curnt_colors = PlayerPrefs.GetInt (Constants.bus1_tyres_unlockd);
-			check_value = 0;
 			for (int i = value; i < 5; i++) {
 				curnt_colors /= 10;
 			}
@@ -369,7 +366,6 @@ public class Bus_Selection : MonoBehaviour {
 				Bus2_tyres [i].material = Bus_tyre_mats [value];
 			}
 			curnt_colors = PlayerPrefs.GetInt (Constants.bus2_tyres_unlockd);
-			check_value = 0;
 			for (int i = value; i < 5; i++) {
 				curnt_colors /= 10;
 			}
@@ -402,7 +398,6 @@ public class Bus_Selection : MonoBehaviour {
 				Bus1_horn.PlayOneShot (horns [value]);
 			}
 			curnt_colors = PlayerPrefs.GetInt (Constants.bus1_horns_unlockd);
-			check_value = 0;
 			for (int i = value; i < 5; i++) {
 				curnt_colors /= 10;
 			}
@@ -426,7 +421,6 @@ public class Bus_Selection : MonoBehaviour {
 				Bus2_horn.PlayOneShot (horns [value]);
 			}
 			curnt_colors = PlayerPrefs.GetInt (Constants.bus2_horns_unlockd);
-			check_value = 0;
 			for (int i = value; i < 5; i++) {
 				curnt_colors /= 10;
 			}
@@ -451,7 +445,7 @@ public class Bus_Selection : MonoBehaviour {
 	/// </summary>
 	public void Purchase(){
 		int curnt_cash = PlayerPrefs.GetInt (Constants.currency);
-		int needed_amt = Convert.ToInt32 (BuyPrice.text.ToString ());
+		int needed_amt = Convert.ToInt32 (BuyPrice.text);
 		if (curnt_cash >= needed_amt) {
 			okayPurchase ();
 			Buy_Sound.PlayOneShot(canBuy);
