@@ -340,16 +340,16 @@ public class Bus_Selection : MonoBehaviour {
 	public void ChangeTyre(int value){
 		purchase_value_called = value;
 		Fbx_sound ();
-		int curnt_colors, check_value;
+		int curnt_tyres, check_value;
 		if (PlayerPrefs.GetInt (Constants.current_bus) == 0) {
 			for (int i = 0; i < Bus1_tyres.Length; i++) {
 				Bus1_tyres [i].material = Bus_tyre_mats [value];
 			}
-			curnt_colors = PlayerPrefs.GetInt (Constants.bus1_tyres_unlockd);
+			curnt_tyres = PlayerPrefs.GetInt (Constants.bus1_tyres_unlockd);
 			for (int i = value; i < 5; i++) {
-				curnt_colors /= 10;
+				curnt_tyres /= 10;
 			}
-			check_value = curnt_colors%10;
+			check_value = curnt_tyres%10;
 			if (check_value == 1) {
 				status.text = "UNLOCKED";
 				Buy.SetActive (false);
@@ -365,11 +365,11 @@ public class Bus_Selection : MonoBehaviour {
 			for (int i = 0; i < Bus2_tyres.Length; i++) {
 				Bus2_tyres [i].material = Bus_tyre_mats [value];
 			}
-			curnt_colors = PlayerPrefs.GetInt (Constants.bus2_tyres_unlockd);
+			curnt_tyres = PlayerPrefs.GetInt (Constants.bus2_tyres_unlockd);
 			for (int i = value; i < 5; i++) {
-				curnt_colors /= 10;
+				curnt_tyres /= 10;
 			}
-			check_value = curnt_colors%10;
+			check_value = curnt_tyres%10;
 			if (check_value == 1) {
 				status.text = "UNLOCKED";
 				Buy.SetActive (false);
@@ -389,7 +389,7 @@ public class Bus_Selection : MonoBehaviour {
 	/// </summary>
 	public void ChangeHorns(int value){
 		purchase_value_called = value;
-		int curnt_colors, check_value;
+		int curnt_horns, check_value;
 		if (PlayerPrefs.GetInt (Constants.current_bus) == 0) {
 			if (Bus1_horn.isPlaying) {
 				Bus1_horn.Stop ();
@@ -397,11 +397,11 @@ public class Bus_Selection : MonoBehaviour {
 			} else {
 				Bus1_horn.PlayOneShot (horns [value]);
 			}
-			curnt_colors = PlayerPrefs.GetInt (Constants.bus1_horns_unlockd);
+			curnt_horns = PlayerPrefs.GetInt (Constants.bus1_horns_unlockd);
 			for (int i = value; i < 5; i++) {
-				curnt_colors /= 10;
+				curnt_horns /= 10;
 			}
-			check_value = curnt_colors%10;
+			check_value = curnt_horns%10;
 			if (check_value == 1) {
 				status.text = "UNLOCKED";
 				Buy.SetActive (false);
@@ -420,11 +420,11 @@ public class Bus_Selection : MonoBehaviour {
 			} else {
 				Bus2_horn.PlayOneShot (horns [value]);
 			}
-			curnt_colors = PlayerPrefs.GetInt (Constants.bus2_horns_unlockd);
+			curnt_horns = PlayerPrefs.GetInt (Constants.bus2_horns_unlockd);
 			for (int i = value; i < 5; i++) {
-				curnt_colors /= 10;
+				curnt_horns /= 10;
 			}
-			check_value = curnt_colors%10;
+			check_value = curnt_horns%10;
 			if (check_value == 1) {
 				status.text = "UNLOCKED";
 				Buy.SetActive (false);
