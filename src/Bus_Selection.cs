@@ -68,7 +68,7 @@ public class Bus_Selection : MonoBehaviour {
 	/// Plays the AudioSource on this same GameObject, so one must be attached or every button
 	/// throws.
 	/// </summary>
-	void Fbx_sound(){
+	void Button_sound(){
 		gameObject.GetComponent<AudioSource>().Play();
 	}
 	void close_palets(){
@@ -79,7 +79,7 @@ public class Bus_Selection : MonoBehaviour {
 
 	public void Color_button(){
 		status.text = string.Empty;
-		Fbx_sound ();
+		Button_sound ();
 		close_palets ();
 
 		check_locked_Colors ();
@@ -95,7 +95,7 @@ public class Bus_Selection : MonoBehaviour {
 	}
 	public void Tyre_button(){
 		status.text = string.Empty;
-		Fbx_sound ();
+		Button_sound ();
 		close_palets ();
 
 		check_locked_Tyres ();
@@ -111,7 +111,7 @@ public class Bus_Selection : MonoBehaviour {
 	}
 	public void Horn_button(){
 		status.text = string.Empty;
-		Fbx_sound ();
+		Button_sound ();
 		close_palets ();
 
 		check_locked_Horns ();
@@ -176,7 +176,7 @@ public class Bus_Selection : MonoBehaviour {
 	public void Next_Vehicle(){
 		purchase_value_called = -1;
 		status.text = string.Empty;
-		Fbx_sound ();
+		Button_sound ();
 		//close bus n open bus
 		close_buses ();
 
@@ -199,7 +199,7 @@ public class Bus_Selection : MonoBehaviour {
 	public void Previous_Vehicle(){
 		purchase_value_called = -1;
 		status.text = string.Empty;
-		Fbx_sound ();
+		Button_sound ();
 		//close bus n open bus
 		close_buses ();
 
@@ -295,7 +295,7 @@ public class Bus_Selection : MonoBehaviour {
 	/// </summary>
 	public void ChangeMaterial(int value){
 		purchase_value_called = value;
-		Fbx_sound ();
+		Button_sound ();
 		int curnt_colors, check_value;
 		if (PlayerPrefs.GetInt (Constants.current_bus) == 0) {
 			Bus_1_mesh.materials[1].CopyPropertiesFromMaterial(Bus1_mats[value]);
@@ -339,7 +339,7 @@ public class Bus_Selection : MonoBehaviour {
 	}
 	public void ChangeTyre(int value){
 		purchase_value_called = value;
-		Fbx_sound ();
+		Button_sound ();
 		int curnt_tyres, check_value;
 		if (PlayerPrefs.GetInt (Constants.current_bus) == 0) {
 			for (int i = 0; i < Bus1_tyres.Length; i++) {

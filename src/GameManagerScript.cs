@@ -112,37 +112,37 @@ public class GameManagerScript : MonoBehaviour {
 	public void onPause(){
         ShowAds.instance.ShowInter();
         minimap.SetActive(false);
-		Fbx_sound ();
+		Button_sound ();
 		Time.timeScale = 0;
 		pause_panel.SetActive (true);
 	}
 	public void onResume(){
 		minimap.SetActive(true);
-		Fbx_sound ();
+		Button_sound ();
 		Time.timeScale = 1;
 		pause_panel.SetActive (false);
 	}
 
 	public void onRestart(){
 		minimap.SetActive(true);
-		Fbx_sound ();
+		Button_sound ();
 		Time.timeScale = 1;
 		Application.LoadLevel ("Gameplay");
 	}
 	public void onMenu(){
 		minimap.SetActive(true);
-		Fbx_sound ();
+		Button_sound ();
 		Time.timeScale = 1;
 		Application.LoadLevel ("Menu");
 	}
 	public void Next(){
-		Fbx_sound ();
+		Button_sound ();
 		int level = PlayerPrefs.GetInt (Constants.current_lvl);
 		level++;
 		PlayerPrefs.SetInt (Constants.current_lvl,level);
 		Application.LoadLevel ("Gameplay");
 	}
-	void Fbx_sound(){
+	void Button_sound(){
 		gameObject.GetComponent<AudioSource> ().Play ();
 	}
 
