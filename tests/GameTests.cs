@@ -7,13 +7,13 @@ using Xunit;
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
 /// <summary>
-/// The jobs of shared/JOBS.md, each played through play/'s scenes and commands by a new player.
+/// The game played through play/'s scenes and commands by a new player, one test a task.
 /// </summary>
-public class JobTests
+public class GameTests
 {
 	static readonly string[] level1 = { "play", "drive stop1", "wait 5", "wait 2", "drive drop1", "wait 10" };
 
-	public JobTests () { PlayerPrefs.DeleteAll (); }
+	public GameTests () { PlayerPrefs.DeleteAll (); }
 
 	static string Play (params string[] commands)
 	{
